@@ -1,0 +1,41 @@
+using System;
+using Serilog.Core;
+using Serilog.Events;
+using Serilog.Formatting;
+using ILogger = Serilog.ILogger;
+
+namespace Plugin.LogEventSinks
+{
+    public class IikoSink : ILogEventSink
+    {
+        private readonly IFormatProvider _formatProvider;
+
+        public IikoSink(IFormatProvider formatProvider)
+        {
+            _formatProvider = formatProvider;
+        }
+
+        public void Emit(LogEvent logEvent)
+        {
+            var message = logEvent.RenderMessage(_formatProvider);
+            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            {
+                global::Resto.Front.Api.PluginContext.Log.Error(message, logEvent.Exception);
+                return;
+            }
+            if (logEvent.Level == LogEventLevel.Error)
+            {
+                global::Resto.Front.Api.PluginContext.Log.Error(message);
+                return;
+            }
+
+            if (logEvent.Level == LogEventLevel.Information)
+            {
+                global::Resto.Front.Api.PluginContext.Log.Info(message);
+                return;
+            }
+
+            global::Resto.Front.Api.PluginContext.Log.Warn(message);
+        }
+    }
+}
