@@ -10,7 +10,6 @@ using Serilog;
 using Serilog.Events;
 using Plugin.Extensions;
 using Plugin.SailPlay;
-using ILogger = Serilog.ILogger;
 using Log = Serilog.Log;
 using PluginContext = Resto.Front.Api.PluginContext;
 

@@ -2,7 +2,6 @@ using System;
 using Serilog.Core;
 using Serilog.Events;
 using Serilog.Formatting;
-using ILogger = Serilog.ILogger;
 
 namespace Plugin.LogEventSinks
 {
