@@ -6,6 +6,7 @@ using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
 using Resto.Front.Api.Data.Operations;
 using Sentry;
+using Sentry.Serilog;
 using Serilog;
 using Serilog.Events;
 using Plugin.Extensions;
@@ -47,7 +48,7 @@ namespace Plugin
 
         private static void InitializeLogger()
         {
-            Log.Logger = new global::Serilog.LoggerConfiguration()
+            Log.Logger = new LoggerConfiguration()
                 .Enrich.WithProperty("ProjectName", Consts.ProjectName, false)
                 .Enrich.WithProperty("SourceName", Consts.SourceName, false)
                 .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion, false)
@@ -57,7 +58,7 @@ namespace Plugin
                 .CreateLogger();
         }
 
-        private static void InitSentry(global::Sentry.Serilog.SentrySerilogOptions item)
+        private static void InitSentry(SentrySerilogOptions item)
         {
             item.Dsn = Consts.SentryDsn;
             item.SendDefaultPii = true;
@@ -74,7 +75,7 @@ namespace Plugin
             AddIikoTags(item);
         }
 
-        private static void AddIikoTags(global::Sentry.Serilog.SentrySerilogOptions item)
+        private static void AddIikoTags(SentrySerilogOptions item)
         {
             var terminal = PluginContext.Operations.GetHostTerminal();
             item.DefaultTags.Add("TerminalId", terminal?.Id.ToString());

@@ -1,4 +1,5 @@
 using System;
+using Resto.Front.Api;
 using Serilog.Core;
 using Serilog.Events;
 using Serilog.Formatting;
@@ -19,22 +20,22 @@ namespace Plugin.LogEventSinks
             var message = logEvent.RenderMessage(_formatProvider);
             if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
             {
-                global::Resto.Front.Api.PluginContext.Log.Error(message, logEvent.Exception);
+                PluginContext.Log.Error(message, logEvent.Exception);
                 return;
             }
             if (logEvent.Level == LogEventLevel.Error)
             {
-                global::Resto.Front.Api.PluginContext.Log.Error(message);
+                PluginContext.Log.Error(message);
                 return;
             }
 
             if (logEvent.Level == LogEventLevel.Information)
             {
-                global::Resto.Front.Api.PluginContext.Log.Info(message);
+                PluginContext.Log.Info(message);
                 return;
             }
 
-            global::Resto.Front.Api.PluginContext.Log.Warn(message);
+            PluginContext.Log.Warn(message);
         }
     }
 }
