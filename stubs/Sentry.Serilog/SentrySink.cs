@@ -1,7 +1,6 @@
 // Small working replacement for the Sentry.Serilog package, which no registry here serves.
 // It hands on to the served Sentry SDK: events go to Sentry as events and breadcrumbs.
 using System;
-using Sentry;
 using Sentry.Serilog;
 using Serilog.Configuration;
 using Serilog.Core;
